@@ -52,6 +52,11 @@ internal sealed class _SmallBasicProgram
 	
 	private static Primitive num2;
 	
+	private static void Main()
+	{
+		_Main();
+	}
+	
 	internal static void _Main()
 	{
 		Microsoft.SmallBasic.Library.Internal.SmallBasicApplication.BeginProgram();
