@@ -622,7 +622,7 @@ internal sealed class _SmallBasicProgram
 				SmallBasicEV3Extension.Motor.StartPower("C", v - u * k);
 				SmallBasicEV3Extension.Motor.StartPower("B", v + u * k);
 			}
-			if (i != num)
+			if (i != num1)
 			{
 				SmallBasicEV3Extension.Motor.Move("BC", 35, 25, "false");
 				SmallBasicEV3Extension.Motor.ResetCount("BC");
@@ -681,7 +681,7 @@ internal sealed class _SmallBasicProgram
 				SmallBasicEV3Extension.Motor.StartPower("C", v - u * k);
 				SmallBasicEV3Extension.Motor.StartPower("B", v + u * k);
 			}
-			if (i != num)
+			if (i != num2)
 			{
 				SmallBasicEV3Extension.Motor.Move("BC", 35, 25, "false");
 				SmallBasicEV3Extension.Motor.ResetCount("BC");
