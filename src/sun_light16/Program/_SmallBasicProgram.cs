@@ -524,7 +524,7 @@ internal sealed class _SmallBasicProgram
 				}
 			}
 		}
-		freeezeeeeeeeeeeeeee();
+		freeze();
 		if (a == 3)
 		{
 			left();
@@ -549,7 +549,7 @@ internal sealed class _SmallBasicProgram
 			left();
 		}
 		Program.Delay(2000);
-		freeezeeeeeeeeeeeeee();
+		freeze();
 		if (a == 3)
 		{
 			num = 5;
@@ -728,7 +728,7 @@ internal sealed class _SmallBasicProgram
 		Microsoft.SmallBasic.Library.Internal.SmallBasicApplication.EndProgram();
 	}
 	
-	internal static void freeezeeeeeeeeeeeeee()
+	internal static void freeze()
 	{
 		SmallBasicEV3Extension.Buttons.Flush();
 		SmallBasicEV3Extension.Buttons.Wait();
